@@ -1,0 +1,7 @@
+public class ScoreVo
+{
+	public int score;
+	public int PushDown;
+	public int PushCount;
+	public int MaxPushCount;
+}
