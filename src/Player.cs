@@ -155,8 +155,8 @@ public class Player : MonoBehaviour
 			rate = 1;
 		}
 		rate = ratio;
-		vec.x = vec.x * ratio;
-		vec.y = Mathf.Abs (vec.y) * rate;
+		vec.x = SPD.x * ratio;
+		vec.y = (Mathf.Abs (SPD.y) - MoveAngeleFactor) * rate;
 		AudioManager.Instance.Play ("se_speedup");
         GameApp.SP.uiManager.speedUP.gameObject.SetActive(true);
     }

@@ -49,6 +49,8 @@ public class PlayerTests
 		Steps (1);
 		Assert.Equal (2, score.score - before);
 		Assert.True (ui.speedUP.gameObject.activeSelf);
+		Steps (1250);
+		Assert.Equal (2 * 1251, score.score - before);
 	}
 
 	[Fact]
