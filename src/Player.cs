@@ -56,7 +56,7 @@ public class Player : MonoBehaviour
 			Destroy (Actor.gameObject);
 		}
 
-		Actor = (Animator)Instantiate (Actorpreb);
+		Actor = Instantiate (Actorpreb);
 		Actor.gameObject.SetActive (true);
 		Actor.transform.parent = Actorpreb.transform.parent;
 		Actor.transform.localScale = Actorpreb.transform.localScale;
@@ -307,7 +307,7 @@ public class Player : MonoBehaviour
             } else {
                 AudioManager.Instance.Play ("se_getgold");
             }
-            GameApp.SP.uiManager.mainUI.setPushBuff ((float)GameApp.SP.runRoot.scoreVo.PushDown / (float)PushDownMax);
+            GameApp.SP.uiManager.mainUI.setPushBuff ((float)GameApp.SP.runRoot.scoreVo.PushDown / PushDownMax);
 
 		} else if (other.name == "left" || other.name == "right") {
 			if (other.name == lastName) {
@@ -343,7 +343,7 @@ public class Player : MonoBehaviour
 
 	public void setSlider ()
 	{
-		pushSlider.value = (float)GameApp.SP.runRoot.scoreVo.PushCount / (float)GameApp.SP.runRoot.scoreVo.MaxPushCount;
+		pushSlider.value = (float)GameApp.SP.runRoot.scoreVo.PushCount / GameApp.SP.runRoot.scoreVo.MaxPushCount;
 	}
 
 	void OnDisable ()
