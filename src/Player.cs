@@ -29,7 +29,6 @@ public class Player : MonoBehaviour
 	public float pdx = 6.6f;
 	[Range (5.0f, 50.0f)]
 	public float pushdownSpeed = 20.0f;
-	private float length;
 	private float begin;
 	private bool isPlay;
 	private string lastName = string.Empty;
@@ -142,8 +141,7 @@ public class Player : MonoBehaviour
 		}
 		CheckAnimationState ();
 	
-		length = this.transform.localPosition.y - begin;
-        if (Mathf.Abs(length) >= 1136f)
+        if (Mathf.Abs(this.transform.localPosition.y - begin) >= 1136f)
         {
             reset();
             begin = this.transform.localPosition.y;
