@@ -1,4 +1,4 @@
-// The start: builds in code the scene that Unity would load, and stands in for the engine's loop,
+// Builds in code the scene that Unity would load, and stands in for the engine's loop,
 // its triggers and the player's taps with typed commands.
 using System;
 using UnityEngine;
